@@ -78,6 +78,7 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 		public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
+		public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
 		public T AddComponent<T>() where T : Component, new()
 		{
