@@ -112,6 +112,7 @@ public class SoldierAI : MonoBehaviour
         {
 			if (current_index < 4)
 			{
+				current_index++;
 				for (int i = 0; i < GameMechanics.Instance.UpgradeScreen.transform.GetChild(2).childCount; i++)
 				{
 					GameMechanics.Instance.UpgradeScreen.transform.GetChild(2).GetChild(i).GetComponent<Button>().interactable = false;
@@ -119,6 +120,7 @@ public class SoldierAI : MonoBehaviour
 
 				health = GameMeta.GetCharacterMeta(int.Parse(gameObject.name), current_index).CharacterAttributes.Health;
 				damage = GameMeta.GetCharacterMeta(int.Parse(gameObject.name), current_index).CharacterAttributes.Damage;
+				GetComponentInChildren<HWRWeaponSystem.WeaponLauncher>().EnemyDamage = (int)damage;
 				GameMechanics.Instance.UpgradeScreen.SetActive(false);
                 SaveData.Instance.Coins -= GameMeta.GetCharacterMeta(int.Parse(gameObject.name), current_index).CharacterAttributes.CoinsPrice;
                 GameMechanics.Instance.Coins = SaveData.Instance.Coins;

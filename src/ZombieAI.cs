@@ -87,6 +87,7 @@ public class ZombieAI : MonoBehaviour
 
 
         gameObject.transform.GetChild(transform.childCount - 1).gameObject.SetActive(true);
+        GameMechanics.Instance.current_Enemy = gameObject;
     }
 
     private void MoveToWaypoint()

@@ -115,9 +115,9 @@ namespace UnityEngine
 
 		public static GameObject Find(string path)
 		{
-			var parts = path.Split('/');
-			if (parts.Length == 1)
+			if (!path.Contains('/'))
 				return Engine.All(false).FirstOrDefault(g => g.name == path);
+			var parts = path.TrimStart('/').Split('/');
 			var current = Engine.roots.FirstOrDefault(g => g.name == parts[0])?.transform;
 			for (int i = 1; i < parts.Length && current != null; i++)
 				current = current.children.FirstOrDefault(t => t.name == parts[i]);
