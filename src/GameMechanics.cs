@@ -216,6 +216,7 @@ public class GameMechanics : MonoBehaviour {
 		for (int i = 0; i < Barrel.transform.childCount; i++) {
 			Barrel.transform.GetChild (i).GetComponent<Rigidbody> ().isKinematic = false;
 		}
+		barrel_collide = true;
 		// The 1000-coin cost is charged with no balance check here; ShowHidePopUp gates the
 		// button.
 		SaveData.Instance.Coins -= 1000;

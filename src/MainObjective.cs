@@ -62,8 +62,8 @@ public class MainObjective : MonoBehaviour {
 	}
 
 	public void FullRecovery(){
-		// Restores health but not the percentage text, which updates on the next hit.
 		health = TotalHealth;
+		Healths.text = Mathf.Round(health / TotalHealth * 100f) + "%";
 	}
 
 }
