@@ -64,7 +64,7 @@ public class SpecialTests
 	{
 		Play.Start();
 		Play.Run("press Canvas/WaveScreen/WaveCall", "wait 9");
-		while (!Zombie(0).isAttackGate)
+		for (int i = 0; i < 100 && !Zombie(0).isAttackGate; i++)
 			Play.Run("wait 0.05");
 		Assert.InRange(Zombie(0).transform.position.z, 2.5f, 3.6f);
 		Play.Run("click PlayerSpawns/SpawnC", "press Canvas/BuyBarrierMenu/Buttons/Barrier", "wait 0.1");
