@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -41,4 +42,6 @@ static class Play
 
 	public static GameObject Find(string path) => GameObject.Find(path);
 	public static T Get<T>(string path) => GameObject.Find(path).GetComponent<T>();
+	public static string Text(string path) => Get<Text>(path).text;
+	public static GameMechanics Mechanics => GameMechanics.Instance;
 }

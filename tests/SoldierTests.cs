@@ -3,11 +3,10 @@ using HWRWeaponSystem;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
 
 public class SoldierTests
 {
-	static GameMechanics Mechanics => GameMechanics.Instance;
-	static string Text(string path) => Play.Get<Text>(path).text;
 	static bool Interactable(string path) => Play.Get<Button>(path).interactable;
 
 	[Fact]

@@ -2,11 +2,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
 
 public class SpecialTests
 {
-	static GameMechanics Mechanics => GameMechanics.Instance;
-	static string Text(string path) => Play.Get<Text>(path).text;
 	static ZombieAI Zombie(int i) => Mechanics.Zombie[i].GetComponent<ZombieAI>();
 
 	[Fact]

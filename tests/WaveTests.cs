@@ -2,11 +2,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
 
 public class WaveTests
 {
-	static GameMechanics Mechanics => GameMechanics.Instance;
-	static string Text(string path) => Play.Get<Text>(path).text;
 
 	static void StartHarmless()
 	{
