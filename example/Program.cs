@@ -118,7 +118,7 @@ public static class Program
 
 	static void Inspect(GameObject target)
 	{
-		Console.WriteLine(target.name + ": active " + target.activeSelf + ", position " + target.transform.position);
+		Console.WriteLine(target.name + ": active " + target.activeSelf + ", position " + target.transform.position + ", rotation " + target.transform.rotation);
 		var children = Enumerable.Range(0, target.transform.childCount).Select(i => target.transform.GetChild(i).name);
 		Console.WriteLine("  children: " + string.Join(", ", children));
 		foreach (var component in target.GetComponents<Component>().Where(c => !(c is Transform)))

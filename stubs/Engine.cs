@@ -312,7 +312,8 @@ namespace UnityEngine
 					Send(c, "Update");
 			foreach (var c in live)
 				if (Usable(c))
-					c.Tick();
+					try { c.Tick(); }
+					catch (Exception e) { Report(e); }
 			Triggers();
 			foreach (var m in live.OfType<MonoBehaviour>())
 			{
