@@ -134,7 +134,6 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Transform transform => gameObject.transform;
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
-		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 		public Component GetComponent(Type type) => gameObject.GetComponent(type);
 		public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
@@ -239,7 +238,6 @@ namespace UnityEngine
 		internal static double now;
 		public static float deltaTime { get; internal set; }
 		public static float timeScale = 1f;
-		public static float time => (float)now;
 	}
 
 	public static class Debug
