@@ -123,6 +123,7 @@ public static class Level
 			var soldier = Make("Soldier" + i, prefabs);
 			var soldierAI = soldier.AddComponent<SoldierAI>();
 			Box(soldier, 1, 2, 1);
+			soldier.AddComponent<NavMeshAgent>();
 			soldier.AddComponent<Animator>().clips = new List<AnimationClip> {
 				Clip("Attack", 1, true, (0.4f, "ThrowProjectile"), (0.8f, "SpearActive")),
 				Clip("Idle", 1, true) };

@@ -39,6 +39,8 @@ public class ActionCamera : MonoBehaviour {
 	{
 		if (State) {
 			PlayerControls.alpha = 1;
+		} else {
+			PlayerControls.alpha = 0;
 		}
 		PlayerControls.interactable = State;
 		PlayerControls.blocksRaycasts = State;

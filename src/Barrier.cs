@@ -32,10 +32,9 @@ public class Barrier : MonoBehaviour {
 	}
 
 	public void GetDamage(float damage){
+		if (health <= 0) return;
 		health -= damage;
 		if (health <= 0) {
-			// Every hit at or below zero starts another WaitForDestroy, so a barrier hit several
-			// times while dead spawns several broken walls.
 			StartCoroutine (WaitForDestroy (3f));
 		}
 	}

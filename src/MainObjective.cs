@@ -27,13 +27,12 @@ public class MainObjective : MonoBehaviour {
 	}
 
 	public void GetDamage(float damage){
+		if (health <= 0) return;
 		health -= damage;
 		// Text is refreshed only while not below zero, so it never shows a negative percent.
 		if (health >= 0) {
 			Healths.text = Mathf.Round(health / TotalHealth * 100f) + "%";
 		}
-		// Each further hit at zero or below starts another WaitForDestroy, and so another
-		// GameLoose call.
 		if (health <= 0) {
 			StartCoroutine (WaitForDestroy (1f));
 		}

@@ -34,6 +34,7 @@ public class SoldierAI : MonoBehaviour
 	void Start () {
 		Debug.Log("Soldier Name"+gameObject.name);
 		anim = GetComponent<Animator>();
+		agent = GetComponent<NavMeshAgent>();
         // SpawnManager renames the instance right after Instantiate. Start runs later, before the
         // first frame update, so this parse sees that numeric name.
         index = int.Parse(gameObject.name);
@@ -49,12 +50,21 @@ public class SoldierAI : MonoBehaviour
 		for (int i = 0; i < GameMechanics.Instance.UpgradeScreen.transform.GetChild(2).childCount; i++) {
 			
 			string current = GameMechanics.Instance.UpgradeScreen.transform.GetChild(2).GetChild(i).name;
-			GameMechanics.Instance.UpgradeScreen.transform.GetChild(2).GetChild(i).GetComponent<Button>().onClick.AddListener(() => UpgradeScreen());
+			GameMechanics.Instance.UpgradeScreen.transform.GetChild(2).GetChild(i).GetComponent<Button>().onClick.AddListener(UpgradeScreen);
         }
         
 
-		GameMechanics.Instance.Upgrade_Cancel.onClick.AddListener(() => CancelButton());
-		GameMechanics.Instance.UpgradeButton.GetComponent<Button>().onClick.AddListener(() => UpgradeScreenEnable());
+		GameMechanics.Instance.Upgrade_Cancel.onClick.AddListener(CancelButton);
+		GameMechanics.Instance.UpgradeButton.GetComponent<Button>().onClick.AddListener(UpgradeScreenEnable);
+	}
+
+	void OnDestroy () {
+		for (int i = 0; i < GameMechanics.Instance.UpgradeScreen.transform.GetChild(2).childCount; i++) {
+			GameMechanics.Instance.UpgradeScreen.transform.GetChild(2).GetChild(i).GetComponent<Button>().onClick.RemoveListener(UpgradeScreen);
+			GameMechanics.Instance.UpgradeScreen.transform.GetChild(2).GetChild(i).GetComponent<Button>().onClick.RemoveListener(UpgradeSoldier);
+		}
+		GameMechanics.Instance.Upgrade_Cancel.onClick.RemoveListener(CancelButton);
+		GameMechanics.Instance.UpgradeButton.GetComponent<Button>().onClick.RemoveListener(UpgradeScreenEnable);
 	}
 
 	void Update () {
@@ -89,7 +99,7 @@ public class SoldierAI : MonoBehaviour
 		{
 			string current = GameMechanics.Instance.UpgradeScreen.transform.GetChild(2).GetChild(0).name;
 
-			GameMechanics.Instance.UpgradeScreen.transform.GetChild(2).GetChild(i).GetComponent<Button>().onClick.AddListener(() => UpgradeSoldier());
+			GameMechanics.Instance.UpgradeScreen.transform.GetChild(2).GetChild(i).GetComponent<Button>().onClick.AddListener(UpgradeSoldier);
 		}
 	}
 
@@ -144,6 +154,7 @@ public class SoldierAI : MonoBehaviour
 
 
 
+        if (is_selected)
         for (int i = 0; i < GameMechanics.Instance.UpgradeScreen.transform.GetChild(2).childCount; i++) {
             // Button i shows level i+1. Its children are, in order: price, health, damage, speed.
             GameMechanics.Instance.UpgradeScreen.transform.GetChild(2).GetChild(i).GetChild(0).GetComponent<Text>().text = "" + GameMeta.GetCharacterMeta(int.Parse(gameObject.name), i + 1).CharacterAttributes.CoinsPrice;
@@ -157,13 +168,14 @@ public class SoldierAI : MonoBehaviour
 
     /// <summary>
     /// Enables only the button at current_update, and only when this soldier is selected, an
-    /// upgrade exists, and coins cover the UpgradeID + 1 price.
+    /// upgrade exists, and coins cover the price of the next level.
     /// </summary>
     private void UpgradeScreen() {
 
         if (is_selected &&
             GameMeta.IsUpgradeAvailable(int.Parse(gameObject.name)) &&
-			(SaveData.Instance.Coins) >= GameMeta.GetCharacterMeta(int.Parse(gameObject.name), SaveData.Instance.CharacterIDs[int.Parse(gameObject.name)].UpgradeID + 1).CharacterAttributes.CoinsPrice)
+			current_update < GameMechanics.Instance.UpgradeScreen.transform.GetChild(2).childCount &&
+			(SaveData.Instance.Coins) >= GameMeta.GetCharacterMeta(int.Parse(gameObject.name), current_index + 1).CharacterAttributes.CoinsPrice)
 			GameMechanics.Instance.UpgradeScreen.transform.GetChild(2).GetChild(current_update).GetComponent<Button>().interactable = true;
 	}
 
@@ -173,6 +185,8 @@ public class SoldierAI : MonoBehaviour
 	/// </summary>
 	private void OnMouseUp() {
         GameMechanics.Instance.UpgradeButton.SetActive(true);
+        if (GameMechanics.Instance.current_Player != null)
+            GameMechanics.Instance.current_Player.GetComponent<SoldierAI>().is_selected = false;
         GameMechanics.Instance.current_Player = gameObject;
         for (int i = 0; i < GameMechanics.Instance.Player_Spawns.Count; i++)
         {

@@ -25,8 +25,8 @@ public class SpawnManager : MonoBehaviour
 	private Sprite str;
     private bool stop;
 	/// <summary>
-	/// True only while this spawn's buy menu is open. Every spawn listens to the same buttons, so
-	/// this flag picks the spawn that reacts.
+	/// True only while this spawn's buy menu is open, cleared on the other spawns that share its
+	/// buttons. Every such spawn listens to the same buttons, so this flag picks the spawn that reacts.
 	/// </summary>
 	private bool asdas;
     
@@ -76,6 +76,9 @@ public class SpawnManager : MonoBehaviour
                     GameMechanics.Instance.Barrier_Gold.text = "" + GameMechanics.Instance.Coins;
                     GameMechanics.Instance.Upgrade_Gold.text = "" + GameMechanics.Instance.Coins;
                     CheckSoldierPrice();
+                    foreach (Transform spawn in GameMechanics.Instance.Spawns)
+                        if (spawn.GetComponent<SpawnManager>().Spawn_Buttons == Spawn_Buttons)
+                            spawn.GetComponent<SpawnManager>().asdas = false;
                     asdas = true;
 				} else
 				{
@@ -88,7 +91,7 @@ public class SpawnManager : MonoBehaviour
 	public void CheckSoldierPrice()
 	{
 		// With several buttons, the last character is left out. With one button, only the last
-		// character is shown. Buttons are only switched on here; SpawnPlayer switches them off.
+		// character is shown. Each button is on only while its price is covered.
 		if (BuySoldier.transform.GetChild(2).childCount>1)
 		{
 			for (int i = 0; i < GameMeta.GetTotalCharacters() - 1; i++)
@@ -96,16 +99,14 @@ public class SpawnManager : MonoBehaviour
 				BuySoldier.transform.GetChild(2).GetChild(i).GetChild(0).GetComponent<Text>().text = GameMeta.GetCharacterMeta(i, 0).CharacterAttributes.CoinsPrice + "";
 				BuySoldier.transform.GetChild(2).GetChild(i).GetChild(1).GetComponent<Text>().text = GameMeta.GetMetaList()[i].CharacterName + "";
 
-				if (GameMeta.GetCharacterMeta(i, 0).CharacterAttributes.CoinsPrice <= SaveData.Instance.Coins)
-					BuySoldier.transform.GetChild(2).GetChild(i).GetComponent<Button>().interactable = true;
+				BuySoldier.transform.GetChild(2).GetChild(i).GetComponent<Button>().interactable = GameMeta.GetCharacterMeta(i, 0).CharacterAttributes.CoinsPrice <= SaveData.Instance.Coins;
 			}
 		}else
 		{
 			BuySoldier.transform.GetChild(2).GetChild(0).GetChild(0).GetComponent<Text>().text = GameMeta.GetCharacterMeta(GameMeta.GetTotalCharacters()-1, 0).CharacterAttributes.CoinsPrice + "";
 			BuySoldier.transform.GetChild(2).GetChild(0).GetChild(1).GetComponent<Text>().text = GameMeta.GetMetaList()[GameMeta.GetTotalCharacters() - 1].CharacterName + "";
 
-			if (GameMeta.GetCharacterMeta(GameMeta.GetTotalCharacters() - 1, 0).CharacterAttributes.CoinsPrice <= SaveData.Instance.Coins)
-				BuySoldier.transform.GetChild(2).GetChild(0).GetComponent<Button>().interactable = true;
+			BuySoldier.transform.GetChild(2).GetChild(0).GetComponent<Button>().interactable = GameMeta.GetCharacterMeta(GameMeta.GetTotalCharacters() - 1, 0).CharacterAttributes.CoinsPrice <= SaveData.Instance.Coins;
 		}
 	}
 

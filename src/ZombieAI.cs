@@ -21,6 +21,7 @@ public class ZombieAI : MonoBehaviour
 
     [Header("Enemy Data")]
     public float health = 10f;
+    private float TotalHealth;
     public float damage = 10f;
     public float speed = 10f;
     public int loot = 10;
@@ -48,6 +49,7 @@ public class ZombieAI : MonoBehaviour
         cr = false;
         gameObject.tag = "Enemy";
         GetComponent<BoxCollider>().enabled = true;
+        TotalHealth = health;
         MainObjective = GameMechanics.Instance.MainObjective.gameObject;
         Victory_Target = GameMechanics.Instance.Victory_target;
         agent = GetComponent<NavMeshAgent>();
@@ -175,6 +177,7 @@ public class ZombieAI : MonoBehaviour
 
     public void OnDespawned() {
         isDead = false;
+        health = TotalHealth;
     }
 
     public void Destroy()
@@ -237,7 +240,7 @@ public class ZombieAI : MonoBehaviour
                     stop = false;
 
                     anim.Play("Attack");
-                    Quaternion.LookRotation(currentTarget.transform.position);
+                    transform.rotation = Quaternion.LookRotation(currentTarget.transform.position - transform.position);
                     agent.isStopped = true;
 
                 }

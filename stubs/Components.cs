@@ -166,6 +166,7 @@ namespace UnityEngine.UI
 		{
 			readonly List<UnityAction> listeners = new List<UnityAction>();
 			public void AddListener(UnityAction call) => listeners.Add(call);
+			public void RemoveListener(UnityAction call) => listeners.RemoveAll(l => l == call);
 
 			public void Invoke()
 			{

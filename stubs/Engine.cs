@@ -331,7 +331,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (var go in All(false).ToList())
-				Kill(go);
+				Kill(go, false);
 			roots.Clear();
 			doomed.Clear();
 			touching.Clear();
@@ -386,13 +386,17 @@ namespace UnityEngine
 					Activate(child.gameObject, on);
 		}
 
-		static void Kill(GameObject go)
+		static void Kill(GameObject go, bool notify)
 		{
 			go.destroyed = true;
 			foreach (var c in go.components)
+			{
+				if (notify && c.awoken)
+					Send(c, "OnDestroy");
 				c.destroyed = true;
+			}
 			foreach (var child in go.transform.children)
-				Kill(child.gameObject);
+				Kill(child.gameObject, notify);
 		}
 
 		static void Remove(Object obj)
@@ -409,7 +413,7 @@ namespace UnityEngine
 			if (go.activeInHierarchy)
 				Activate(go, false);
 			if (go.transform.parent == null) roots.Remove(go); else go.transform.parent.children.Remove(go.transform);
-			Kill(go);
+			Kill(go, true);
 		}
 
 		internal static void Advance(MonoBehaviour m, MonoBehaviour.Routine r)

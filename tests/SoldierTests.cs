@@ -52,8 +52,12 @@ public class SoldierTests
 		Play.Get<Button>("Canvas/BuySoldierMenu/Buttons/0").onClick.Invoke();
 		Assert.Null(Play.Find("/0"));
 
+		SaveData.Instance.Coins = 120;
+		Play.Run("click PlayerSpawns/SpawnA", "click PlayerSpawns/SpawnA");
+		Assert.Equal(new[] { true, false, false, false, false }, Enumerable.Range(0, 5).Select(i => Interactable("Canvas/BuySoldierMenu/Buttons/" + i)));
 		Play.Run("click PlayerSpawns/SpawnB", "press Canvas/BuySoldierMenu/Buttons/0", "click PlayerSpawns/SpawnB");
 		Assert.False(Play.Find("Canvas/BuySoldierMenu").activeSelf);
+		Assert.False(Play.Get<SpawnManager>("PlayerSpawns/SpawnA").is_occupied);
 	}
 
 	[Fact]
@@ -108,16 +112,34 @@ public class SoldierTests
 		Assert.Equal(16, Play.Get<WeaponLauncher>("/2/Weapon").EnemyDamage);
 		Assert.Equal(coins - 140, SaveData.Instance.Coins);
 		Assert.False(Play.Find("Canvas/UpgradeScreen").activeSelf);
+		SaveData.Instance.Coins = 150;
 		Play.Run("click /2", "press Canvas/UpgradeButton");
+		Assert.False(Interactable("Canvas/UpgradeScreen/Levels/2"));
+		SaveData.Instance.Coins = coins;
+		Play.Run("press Canvas/UpgradeScreen/Cancel", "click /2", "press Canvas/UpgradeButton");
 		Assert.Equal(new[] { false, true, false, false }, Enumerable.Range(1, 4).Select(i => Interactable("Canvas/UpgradeScreen/Levels/" + i)));
 
 		Play.Run("press Canvas/UpgradeScreen/Levels/2", "click /2", "press Canvas/UpgradeButton", "press Canvas/UpgradeScreen/Levels/3");
-		Play.Run("click /2", "press Canvas/UpgradeButton", "press Canvas/UpgradeScreen/Levels/4", "click /2", "press Canvas/UpgradeButton");
+		Assert.DoesNotContain("Exception", Play.Run("click /2", "press Canvas/UpgradeButton", "press Canvas/UpgradeScreen/Levels/4", "click /2", "press Canvas/UpgradeButton"));
 		coins = SaveData.Instance.Coins;
 		Play.Get<Button>("Canvas/UpgradeScreen/Levels/4").onClick.Invoke();
 		Assert.Equal((120f, 24f, 4), (soldier.health, soldier.damage, soldier.current_index));
 		Assert.Equal(coins, SaveData.Instance.Coins);
 		Assert.Equal((70f, 0), (other.health, other.current_index));
+	}
+
+	[Fact]
+	public void UpgradeScreenShowsAndUpgradesOnlyTheLastClickedSoldier()
+	{
+		Play.Start();
+		Play.Run("click PlayerSpawns/SpawnA", "press Canvas/BuySoldierMenu/Buttons/0", "click PlayerSpawns/SpawnB", "press Canvas/BuySoldierMenu/Buttons/2", "wait 0.1");
+		Play.Run("click /2", "click /0");
+		Assert.Same(Play.Get<UnityEngine.AI.NavMeshAgent>("/0"), GameManager.Instance.currentSoldier);
+		Play.Run("press Canvas/UpgradeButton");
+		Assert.Equal(new[] { "100", "60" }, new[] { "Price", "Health" }.Select(t => Text("Canvas/UpgradeScreen/Levels/1/" + t)));
+		Play.Run("press Canvas/UpgradeScreen/Levels/1");
+		Assert.Equal((1, 0), (Play.Get<SoldierAI>("/0").current_index, Play.Get<SoldierAI>("/2").current_index));
+		Assert.Equal(600, SaveData.Instance.Coins);
 	}
 
 	[Fact]
@@ -141,6 +163,8 @@ public class SoldierTests
 		Assert.NotNull(Play.Find("BrokenWall(Clone)"));
 		Play.Run("wait 3");
 		Assert.True(barrier == null);
+		Play.Find("BrokenWall(Clone)").name = "Counted";
+		Assert.Null(Play.Find("BrokenWall(Clone)"));
 		Assert.Empty(Mechanics.Ground);
 		Assert.Equal("Gate", zombie.currentTarget.name);
 	}

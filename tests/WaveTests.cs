@@ -79,7 +79,7 @@ public class WaveTests
 	public void GateAtZeroBreaksRemovesSoldiersTurnsZombiesAndFailsTheLevel()
 	{
 		Play.Start();
-		Play.Run("click PlayerSpawns/SpawnA", "press Canvas/BuySoldierMenu/Buttons/0", "press Canvas/WaveScreen/WaveCall", "wait 4");
+		Play.Run("click PlayerSpawns/SpawnA", "press Canvas/BuySoldierMenu/Buttons/0", "press Canvas/WaveScreen/WaveCall", "wait 4", "click /0", "press Canvas/UpgradeButton");
 		var soldier = Mechanics.Soldier[0];
 		Play.Run("call Gate GetDamage 100");
 		Assert.Equal("0%", Text("Canvas/GateHealth"));
@@ -88,6 +88,9 @@ public class WaveTests
 		Assert.False(Play.Find("PlayerSpawns").activeSelf);
 		Play.Run("wait 0.1");
 		Assert.True(soldier == null);
+		int coins = SaveData.Instance.Coins;
+		Play.Run("press Canvas/UpgradeScreen/Levels/1");
+		Assert.Equal(coins, SaveData.Instance.Coins);
 		Assert.Equal("VictoryPoint", Mechanics.Zombie[0].GetComponent<ZombieAI>().currentTarget.name);
 		Assert.False(Play.Find("Canvas/LevelFailed").activeSelf);
 		Play.Run("wait 1");
@@ -113,6 +116,7 @@ public class WaveTests
 		Play.Run("wait 35");
 		Assert.True(zombie.activeSelf);
 		Assert.Contains(zombie.transform, Mechanics.Zombie);
+		Assert.Equal(30, zombie.GetComponent<ZombieAI>().health);
 	}
 
 	[Fact]
