@@ -20,15 +20,15 @@ public class SpawnManager : MonoBehaviour
 	public bool isSelected;
 	public Sprite spr;
 	public Color Clr;
-	private Color Currntclr;
+	private Color originalColor;
 
-	private Sprite str;
+	private Sprite originalSprite;
     private bool stop;
 	/// <summary>
 	/// True only while this spawn's buy menu is open, cleared on the other spawns that share its
 	/// buttons. Every such spawn listens to the same buttons, so this flag picks the spawn that reacts.
 	/// </summary>
-	private bool asdas;
+	private bool isMenuOpen;
     
     private float temp;
 
@@ -37,7 +37,7 @@ public class SpawnManager : MonoBehaviour
 	public Vector3 Rotation;
 	void Start () {
 		GameManager.Instance.isMove = false;
-		str = gameObject.GetComponent<SpriteRenderer>().sprite;
+		originalSprite = gameObject.GetComponent<SpriteRenderer>().sprite;
         GameMechanics.Instance.SetSpawn(gameObject);
         GameMechanics.Instance.Player_Cancel.onClick.AddListener(() => CallCancelButton());
         GameMechanics.Instance.Barrier_Cancel.onClick.AddListener(() => CallCancelButton());
@@ -54,11 +54,11 @@ public class SpawnManager : MonoBehaviour
 		else
 			Spawn_Buttons.transform.GetChild(0).GetComponent<Button>().onClick.AddListener(() => SpawnPlayer(5));
 
-        Currntclr = gameObject.GetComponent<SpriteRenderer>().color;
+        originalColor = gameObject.GetComponent<SpriteRenderer>().color;
     }
 
     private void CallCancelButton() {
-        asdas = false;
+        isMenuOpen = false;
     }
 
     private void OnMouseUp() {
@@ -67,7 +67,7 @@ public class SpawnManager : MonoBehaviour
 			if (!is_occupied) {
 				// The original sprite marks the closed state, so comparing sprites works as the
 				// toggle.
-				if (gameObject.GetComponent<SpriteRenderer>().sprite == str)
+				if (gameObject.GetComponent<SpriteRenderer>().sprite == originalSprite)
 				{
 					gameObject.GetComponent<SpriteRenderer>().sprite = spr;
 					gameObject.GetComponent<SpriteRenderer>().color = Clr;
@@ -78,12 +78,12 @@ public class SpawnManager : MonoBehaviour
                     CheckSoldierPrice();
                     foreach (Transform spawn in GameMechanics.Instance.Spawns)
                         if (spawn.GetComponent<SpawnManager>().Spawn_Buttons == Spawn_Buttons)
-                            spawn.GetComponent<SpawnManager>().asdas = false;
-                    asdas = true;
+                            spawn.GetComponent<SpawnManager>().isMenuOpen = false;
+                    isMenuOpen = true;
 				} else
 				{
-					gameObject.GetComponent<SpriteRenderer>().sprite = str;
-					gameObject.GetComponent<SpriteRenderer>().color = Currntclr;
+					gameObject.GetComponent<SpriteRenderer>().sprite = originalSprite;
+					gameObject.GetComponent<SpriteRenderer>().color = originalColor;
 				}
 			}
 	}
@@ -113,7 +113,7 @@ public class SpawnManager : MonoBehaviour
     GameObject currentPlayer;
 	public void SpawnPlayer(int index) {
 
-        if (asdas) {
+        if (isMenuOpen) {
             currentPlayer = Instantiate(GameMechanics.Instance.PlayerPrefabs[index], gameObject.transform.position, Quaternion.Euler(Rotation));
 
             if (currentPlayer.GetComponent<SoldierAI>() != null)
@@ -140,7 +140,7 @@ public class SpawnManager : MonoBehaviour
 			BuySoldier.SetActive(false);
 			GameMechanics.Instance.UpdateGoldText();
             is_occupied = true;
-			asdas = false;
+			isMenuOpen = false;
 		}
 	}
 	
