@@ -48,8 +48,6 @@ public class SoldierAI : MonoBehaviour
 		// The upgrade buttons are shared by every soldier, and each soldier adds its own listener.
 		// One click runs every soldier's handler, and is_selected decides which one acts.
 		for (int i = 0; i < GameMechanics.Instance.UpgradeScreen.transform.GetChild(2).childCount; i++) {
-			
-			string current = GameMechanics.Instance.UpgradeScreen.transform.GetChild(2).GetChild(i).name;
 			GameMechanics.Instance.UpgradeScreen.transform.GetChild(2).GetChild(i).GetComponent<Button>().onClick.AddListener(UpgradeScreen);
         }
         
@@ -97,8 +95,6 @@ public class SoldierAI : MonoBehaviour
 		damage = GameMeta.GetCharacterMeta(int.Parse(gameObject.name), SaveData.Instance.CharacterIDs[int.Parse(gameObject.name)].UpgradeID).CharacterAttributes.Damage;
 		for (int i = 0; i < GameMechanics.Instance.UpgradeScreen.transform.GetChild(2).childCount; i++)
 		{
-			string current = GameMechanics.Instance.UpgradeScreen.transform.GetChild(2).GetChild(0).name;
-
 			GameMechanics.Instance.UpgradeScreen.transform.GetChild(2).GetChild(i).GetComponent<Button>().onClick.AddListener(UpgradeSoldier);
 		}
 	}
@@ -175,7 +171,7 @@ public class SoldierAI : MonoBehaviour
         if (is_selected &&
             GameMeta.IsUpgradeAvailable(int.Parse(gameObject.name)) &&
 			current_update < GameMechanics.Instance.UpgradeScreen.transform.GetChild(2).childCount &&
-			(SaveData.Instance.Coins) >= GameMeta.GetCharacterMeta(int.Parse(gameObject.name), current_index + 1).CharacterAttributes.CoinsPrice)
+			SaveData.Instance.Coins >= GameMeta.GetCharacterMeta(int.Parse(gameObject.name), current_index + 1).CharacterAttributes.CoinsPrice)
 			GameMechanics.Instance.UpgradeScreen.transform.GetChild(2).GetChild(current_update).GetComponent<Button>().interactable = true;
 	}
 

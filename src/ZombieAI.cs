@@ -225,9 +225,8 @@ public class ZombieAI : MonoBehaviour
                     TmpTarget = currentTarget;
                     agent.SetDestination(currentTarget.transform.position);
                 }
-                Vector3 tmp_Vec = this.transform.position - currentTarget.transform.position;
                 // Squared distance is compared with Range, so a Range of 4 means 2 world units.
-                current_distance = Vector3.SqrMagnitude(tmp_Vec);
+                current_distance = Vector3.SqrMagnitude(transform.position - currentTarget.transform.position);
                 if (current_distance <= Range && !isDead)
                 {
                     if (currentTarget.name == "Gate")
